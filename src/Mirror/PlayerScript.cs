@@ -118,8 +118,8 @@ namespace Mirror
                     }
                 }
 
-                //left right movement
-                if (Mathf.Abs(Input.GetAxis("Horizontal")) > 0)
+                //left right movement, none once a dash has begun
+                if (!interupt && Mathf.Abs(Input.GetAxis("Horizontal")) > 0)
                 {
                     movement.x = Input.GetAxis("Horizontal") * speed * 0.1f;
                 }
