@@ -63,6 +63,7 @@ namespace UnityEngine
             GameObject copy = new GameObject(original.tag);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
+            // All but the Transform, which is first.
             foreach (Component c in original.components.Skip(1))
             {
                 copy.Add((Component)c.MemberwiseClone());
