@@ -18,7 +18,6 @@ namespace Mirror
     {
         public static List<GameObject> spawned = new List<GameObject>();
 
-        // The client shares the server's scene, so spawning only registers the object.
         public static void Spawn(GameObject obj) { spawned.Add(obj); }
     }
 }

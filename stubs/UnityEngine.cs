@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the members that the scripts call, a frame loop that the host
-// drives with Engine.Frame, the keys it holds, and plain box physics. Nothing is drawn.
+// drives with Engine.Frame, the keys it holds, and plain box physics.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -62,7 +62,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(original.tag);
             copy.transform.position = position;
-            copy.transform.rotation = rotation;
             // All but the Transform, which is first.
             foreach (Component c in original.components.Skip(1))
             {
@@ -143,6 +142,7 @@ namespace UnityEngine
     {
         public Vector3 extents;
         public bool isTrigger;
+        public bool enabled = true;
 
         internal bool Overlaps(Collider c)
         {
@@ -198,7 +198,6 @@ namespace UnityEngine
 
         internal static List<Collider> Colliders() => objects.SelectMany(o => o.components.OfType<Collider>()).ToList();
 
-        // Runs the routine up to its next yield.
         internal static void Run(IEnumerator routine)
         {
             if (routine.MoveNext())

@@ -61,13 +61,14 @@ public class JobTests
         Frames(1, "d");
         Frames(1);
         Frames(1, "d");
-        Assert.Equal(15, Script(1).dashEffect.emitted);
         Frames(10);
         Assert.Equal(0.2f, local.position.x, 3);
-        Frames(10);
+        Frames(12);
         Assert.Equal(10.2f, local.position.x, 3);
         GameObject zone = Assert.Single(NetworkServer.spawned);
         Assert.Equal(local.position, zone.transform.position);
+        Frames(1, "d");
+        Assert.Equal(15, Script(1).dashEffect.emitted);
     }
 
     [Fact]

@@ -97,6 +97,7 @@ namespace Mirror
                     {
                         // One dash per landing; FixedUpdate refills it on the ground.
                         dashes--;
+                        doubleTapA = false;
                         StartCoroutine(dash(-1));
                     }
                 }
@@ -114,6 +115,7 @@ namespace Mirror
                     else
                     {
                         dashes--;
+                        doubleTapD = false;
                         StartCoroutine(dash(1));
                     }
                 }
@@ -196,7 +198,9 @@ namespace Mirror
         {
             if (hit.transform.tag == "Boundry")
             {
+                cc.enabled = false;
                 transform.position = new Vector3(0, 0, 2.033f);
+                cc.enabled = true;
             }
         }
     }
