@@ -27,8 +27,8 @@ public class CameraController : MonoBehaviour
                 avgX += players[i].transform.position.x;
                 avgY += players[i].transform.position.y;
             }
-            avgX = avgX / (float)players.Length;
-            avgY = avgY / (float)players.Length;
+            avgX = avgX / players.Length;
+            avgY = avgY / players.Length;
             // Only the height gets the offset; the camera keeps its own z.
             avgY += offset;
 
